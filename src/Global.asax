@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="ModesUPPIsubSalesMVC4.WebApiApplication" Language="C#" %>
