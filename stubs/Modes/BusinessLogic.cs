@@ -45,7 +45,7 @@ namespace Modes.BusinessLogic
         public int OffsetLocal { get; set; }
     }
 
-    public class ModesTimeSlice : IModesTimeSlice
+    internal class ModesTimeSlice : IModesTimeSlice
     {
         private readonly IList<IGenObject> genObjects;
 
@@ -63,7 +63,7 @@ namespace Modes.BusinessLogic
     /// <summary>
     /// A generating object of the server's data file; its VarParams stay empty until refreshed.
     /// </summary>
-    public class GenObject : IGenObject
+    internal class GenObject : IGenObject
     {
         public GenObject(XElement data)
         {
@@ -79,7 +79,7 @@ namespace Modes.BusinessLogic
         public IList<IVarParam> VarParams { get; private set; }
     }
 
-    public class VarParam : IVarParam
+    internal class VarParam : IVarParam
     {
         private readonly object[] points;
 
@@ -102,7 +102,7 @@ namespace Modes.BusinessLogic
         }
     }
 
-    public class MaketHeader : IMaketHeader
+    internal class MaketHeader : IMaketHeader
     {
         public Guid Mrid { get; set; }
         public string Sender { get; set; }

@@ -62,7 +62,7 @@ namespace ModesApiExternal
         }
     }
 
-    public class ModesServer : IApiExternal
+    internal class ModesServer : IApiExternal
     {
         private readonly XElement data;
 
