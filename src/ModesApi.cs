@@ -104,7 +104,7 @@ namespace ModesUPPIsubSalesMVC4
                 ModesApiFactory.Initialize(_serviceHost);
             }
 
-            // If initialisation fails, only an error is logged: api_ stays null and IsConnected
+            // If initialisation fails, only an error is logged: api_ is cleared and IsConnected
             // stays false. Callers then skip all queries and return an empty list.
             if (ModesApiFactory.IsInitilized)
             {
@@ -114,6 +114,7 @@ namespace ModesUPPIsubSalesMVC4
                 return;
             }
 
+            api_ = null;
             Logger.Log.Error("Error initialize api server");
         }
 
@@ -141,98 +142,103 @@ namespace ModesUPPIsubSalesMVC4
 
             ICollection<EnergoObjectCharData> responceList = new Collection<EnergoObjectCharData>();
 
-            // Список объектов
-            if (api_ != null)
+            try
             {
-                Logger.Log.Debug("Переменные характеристики, получение списка объектов: " +
-                                 string.Format("Дата: {0}; Зона: {1}", dtMsc, syncZone));
-                ts = api_.GetModesTimeSlice(dtMsc, syncZone, TreeContent.Normal, true);
-                listGenObjectForGetVarParam = ts.GetGenObjectFlatList();
-
-                Logger.Log.Debug("Переменные характеристики, получение списка слоев данных");
-                listLayersForGetVarParam = api_.GetLayersBySyncZone(syncZone);
-
-                // выбираем слой - РСВ
-                ModesLayer layer = null;
-                // Only the layer named exactly "РСВ" is used. If no such layer exists, no objects
-                // are read and the result is empty.
-                foreach (ModesLayer l in listLayersForGetVarParam)
+                // Список объектов
+                if (api_ != null)
                 {
-                    if (l.Name == "РСВ")
+                    Logger.Log.Debug("Переменные характеристики, получение списка объектов: " +
+                                     string.Format("Дата: {0}; Зона: {1}", dtMsc, syncZone));
+                    ts = api_.GetModesTimeSlice(dtMsc, syncZone, TreeContent.Normal, true);
+                    listGenObjectForGetVarParam = ts.GetGenObjectFlatList();
+
+                    Logger.Log.Debug("Переменные характеристики, получение списка слоев данных");
+                    listLayersForGetVarParam = api_.GetLayersBySyncZone(syncZone);
+
+                    // выбираем слой - РСВ
+                    ModesLayer layer = null;
+                    // Only the layer named exactly "РСВ" is used. If no such layer exists, no objects
+                    // are read and the result is empty.
+                    foreach (ModesLayer l in listLayersForGetVarParam)
                     {
-                        layer = l;
-                        break;
+                        if (l.Name == "РСВ")
+                        {
+                            layer = l;
+                            break;
+                        }
                     }
-                }
 
-                if (listGenObjectForGetVarParam != null && layer != null)
-                {
-                    foreach (IGenObject obj in listGenObjectForGetVarParam)
+                    if (listGenObjectForGetVarParam != null && layer != null)
                     {
-                        // Matches on the object's Name with exact, case-sensitive comparison, so
-                        // objectCode must equal the Modes name.
-                        if (obj.Name != genObjectCode)
+                        foreach (IGenObject obj in listGenObjectForGetVarParam)
                         {
-                            continue;
-                        }
-
-                        List<IGenObject> gto = new List<IGenObject>();
-                        gto.Add(obj);
-
-                        // Пошло обновление данных для ЭО
-                        Logger.Log.Debug(
-                            "Переменные характеристики, обновление данных по объекту, планирование завершено, слой: " +
-                            layer.Name +
-                            string.Format(" Дата: {0}; Объект: {1}", dtMsc, obj.Name));
-                        try
-                        {
-                            // Data is refreshed for one object and one day (count 1) in the chosen
-                            // layer's task and offset, before VarParams are read.
-                            api_.RefreshGenObjects(gto, dtMsc, 1, layer.OffsetLocal,
-                                (ModesTaskType)layer.IdTask, syncZone);
-
-                            foreach (IVarParam varparam in obj != null ? obj.VarParams : null)
+                            // Matches on the object's Name with exact, case-sensitive comparison, so
+                            // objectCode must equal the Modes name.
+                            if (obj.Name != genObjectCode)
                             {
-                                // Hours are zero-based: a parameter with PointCount 24 yields
-                                // TargetHour "0" to "23". Points with a null value are left out,
-                                // not sent as empty.
-                                for (int j = 1; j < varparam.PointCount + 1; j++)
-                                {
-                                    if (varparam.GetValue(j - 1) != null)
-                                    {
-                                        responceList.Add(new EnergoObjectCharData
-                                        {
-                                            TargetDate = dtTargetDate.ToShortDateString(),
-                                            TargetHour = (j - 1).ToString(),
-                                            ObjectCode = genObjectCode,
-                                            CharCode = varparam != null ? varparam.Name : null,
-                                            CharValue = varparam.GetValue(j - 1).ToString()
-                                        });
-                                    }
-                                }   
+                                continue;
                             }
-                            
-                            // Stops after the first object with the matching name. A later object
-                            // with the same name is never read.
-                            break;
-                        }
-                        catch (Exception exc)
-                        {
-                            Logger.Log.Error("RefreshGenObjects: " + exc);
-                            // A failed refresh ends the search, and the method returns whatever
-                            // was collected, possibly an empty list.
-                            break;
-                        }
 
+                            List<IGenObject> gto = new List<IGenObject>();
+                            gto.Add(obj);
+
+                            // Пошло обновление данных для ЭО
+                            Logger.Log.Debug(
+                                "Переменные характеристики, обновление данных по объекту, планирование завершено, слой: " +
+                                layer.Name +
+                                string.Format(" Дата: {0}; Объект: {1}", dtMsc, obj.Name));
+                            try
+                            {
+                                // Data is refreshed for one object and one day (count 1) in the chosen
+                                // layer's task and offset, before VarParams are read.
+                                api_.RefreshGenObjects(gto, dtMsc, 1, layer.OffsetLocal,
+                                    (ModesTaskType)layer.IdTask, syncZone);
+
+                                foreach (IVarParam varparam in obj != null ? obj.VarParams : null)
+                                {
+                                    // Hours are zero-based: a parameter with PointCount 24 yields
+                                    // TargetHour "0" to "23". Points with a null value are left out,
+                                    // not sent as empty.
+                                    for (int j = 1; j < varparam.PointCount + 1; j++)
+                                    {
+                                        if (varparam.GetValue(j - 1) != null)
+                                        {
+                                            responceList.Add(new EnergoObjectCharData
+                                            {
+                                                TargetDate = dtTargetDate.ToShortDateString(),
+                                                TargetHour = (j - 1).ToString(),
+                                                ObjectCode = genObjectCode,
+                                                CharCode = varparam != null ? varparam.Name : null,
+                                                CharValue = varparam.GetValue(j - 1).ToString()
+                                            });
+                                        }
+                                    }   
+                                }
+                            
+                                // Stops after the first object with the matching name. A later object
+                                // with the same name is never read.
+                                break;
+                            }
+                            catch (Exception exc)
+                            {
+                                Logger.Log.Error("RefreshGenObjects: " + exc);
+                                // A failed refresh ends the search, and the method returns whatever
+                                // was collected, possibly an empty list.
+                                break;
+                            }
+
+                        }
                     }
                 }
             }
-
-            // Runs on every path, including when api_ is null, so each call leaves the factory
-            // connection closed.
-            Logger.Log.Info("Disconnect ...");
-            ModesApiFactory.CloseConnection();
-            IsConnected = false;
+            finally
+            {
+                // Runs on every path, including when api_ is null or a request throws, so each
+                // call leaves the factory connection closed.
+                Logger.Log.Info("Disconnect ...");
+                ModesApiFactory.CloseConnection();
+                IsConnected = false;
+            }
 
             return responceList;
         }
@@ -254,86 +260,91 @@ namespace ModesUPPIsubSalesMVC4
             
             ICollection<EnergoObjectCharData> responceList = new Collection<EnergoObjectCharData>();
 
-            // Список объектов
-            if (api_ != null)
+            try
             {
-                Logger.Log.Debug("Переменные характеристики, получение списка объектов: " +
-                                 string.Format("Дата: {0}; Зона: {1}", dtMsc, syncZone));
-                ts = api_.GetModesTimeSlice(dtMsc, syncZone, TreeContent.Normal, true);
-                listGenObjectForGetVarParam = ts.GetGenObjectFlatList();
-
-                Logger.Log.Debug("Переменные характеристики, получение списка слоев данных");
-                listLayersForGetVarParam = api_.GetLayersBySyncZone(syncZone);
-
-                // выбираем слой - РСВ
-                ModesLayer layer = null;
-                foreach (ModesLayer l in listLayersForGetVarParam)
+                // Список объектов
+                if (api_ != null)
                 {
-                    if (l.Name == "РСВ")
-                    {
-                        layer = l;
-                        break;
-                    }
-                }
+                    Logger.Log.Debug("Переменные характеристики, получение списка объектов: " +
+                                     string.Format("Дата: {0}; Зона: {1}", dtMsc, syncZone));
+                    ts = api_.GetModesTimeSlice(dtMsc, syncZone, TreeContent.Normal, true);
+                    listGenObjectForGetVarParam = ts.GetGenObjectFlatList();
 
-                if (listGenObjectForGetVarParam != null && layer != null)
-                {
-                    foreach (IGenObject obj in listGenObjectForGetVarParam)
+                    Logger.Log.Debug("Переменные характеристики, получение списка слоев данных");
+                    listLayersForGetVarParam = api_.GetLayersBySyncZone(syncZone);
+
+                    // выбираем слой - РСВ
+                    ModesLayer layer = null;
+                    foreach (ModesLayer l in listLayersForGetVarParam)
                     {
-                        // Only objects whose type name is exactly "gtpg" are read; all other
-                        // object types are skipped.
-                        if (obj.GenObjType.Name != "gtpg")
+                        if (l.Name == "РСВ")
                         {
-                            continue;
+                            layer = l;
+                            break;
                         }
+                    }
 
-                        List<IGenObject> gto = new List<IGenObject>();
-                        gto.Add(obj);
-
-                        // Пошло обновление данных для ЭО
-                        Logger.Log.Debug(
-                            "Переменные характеристики, обновление данных по объекту, планирование завершено, слой: " +
-                            layer.Name +
-                            string.Format(" Дата: {0}; Объект: {1}", dtMsc, obj.Name));
-                        try
+                    if (listGenObjectForGetVarParam != null && layer != null)
+                    {
+                        foreach (IGenObject obj in listGenObjectForGetVarParam)
                         {
-                            api_.RefreshGenObjects(gto, dtMsc, 1, layer.OffsetLocal,
-                                (ModesTaskType)layer.IdTask, syncZone);
-
-                            foreach (IVarParam varparam in obj != null ? obj.VarParams : null)
+                            // Only objects whose type name is exactly "gtpg" are read; all other
+                            // object types are skipped.
+                            if (obj.GenObjType.Name != "gtpg")
                             {
-                                for (int j = 1; j < varparam.PointCount + 1; j++)
+                                continue;
+                            }
+
+                            List<IGenObject> gto = new List<IGenObject>();
+                            gto.Add(obj);
+
+                            // Пошло обновление данных для ЭО
+                            Logger.Log.Debug(
+                                "Переменные характеристики, обновление данных по объекту, планирование завершено, слой: " +
+                                layer.Name +
+                                string.Format(" Дата: {0}; Объект: {1}", dtMsc, obj.Name));
+                            try
+                            {
+                                api_.RefreshGenObjects(gto, dtMsc, 1, layer.OffsetLocal,
+                                    (ModesTaskType)layer.IdTask, syncZone);
+
+                                foreach (IVarParam varparam in obj != null ? obj.VarParams : null)
                                 {
-                                    if (varparam.GetValue(j - 1) != null)
+                                    for (int j = 1; j < varparam.PointCount + 1; j++)
                                     {
-                                        responceList.Add(new EnergoObjectCharData
+                                        if (varparam.GetValue(j - 1) != null)
                                         {
-                                            TargetDate = dtTargetDate.ToShortDateString(),
-                                            TargetHour = (j - 1).ToString(),
-                                            ObjectCode = obj.Name,
-                                            CharCode = varparam != null ? varparam.Name : null,
-                                            CharValue = varparam.GetValue(j - 1).ToString()
-                                        });
+                                            responceList.Add(new EnergoObjectCharData
+                                            {
+                                                TargetDate = dtTargetDate.ToShortDateString(),
+                                                TargetHour = (j - 1).ToString(),
+                                                ObjectCode = obj.Name,
+                                                CharCode = varparam != null ? varparam.Name : null,
+                                                CharValue = varparam.GetValue(j - 1).ToString()
+                                            });
+                                        }
                                     }
+
                                 }
 
                             }
+                            catch (Exception exc)
+                            {
+                                // Unlike the single-object query, a failure on one object is logged
+                                // and the loop goes on to the next.
+                                Logger.Log.Error("RefreshGenObjects: " + exc);
+                            }
 
                         }
-                        catch (Exception exc)
-                        {
-                            // Unlike the single-object query, a failure on one object is logged
-                            // and the loop goes on to the next.
-                            Logger.Log.Error("RefreshGenObjects: " + exc);
-                        }
-
                     }
                 }
             }
-
-            Logger.Log.Info("Disconnect ...");
-            ModesApiFactory.CloseConnection();
-            IsConnected = false;
+            finally
+            {
+                Logger.Log.Info("Disconnect ...");
+                ModesApiFactory.CloseConnection();
+                IsConnected = false;
+            }
 
             return responceList;
         }

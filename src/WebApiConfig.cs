@@ -13,18 +13,19 @@ namespace ModesUPPIsubSalesMVC4
                 defaults: new { targetDate = RouteParameter.Optional }
                 );
 
-            // A three-segment path matches this route before RsvSoDataByTargetDate, which has the
-            // same segment count.
+            // A three-segment path whose middle segment is an action name (it starts with a letter)
+            // calls that action; any other goes on to DefaultRsvSoObjectData.
+            config.Routes.MapHttpRoute(
+                name: "RsvSoDataByTargetDate",
+                routeTemplate: "api/{controller}/{action}/{targetDate}",
+                defaults: new { targetDate = RouteParameter.Optional },
+                constraints: new { action = @"[A-Za-z]\w*" }
+                );
+
             config.Routes.MapHttpRoute(
                 name: "DefaultRsvSoObjectData",
                 routeTemplate: "api/{controller}/{targetDate}/{objectCode}",
                 defaults: new { targetDate = RouteParameter.Optional, objectCode = RouteParameter.Optional }
-                );
-
-            config.Routes.MapHttpRoute(
-                name: "RsvSoDataByTargetDate",
-                routeTemplate: "api/{controller}/{action}/{targetDate}",
-                defaults: new { targetDate = RouteParameter.Optional }
                 );
 
             // Reached only for four-segment paths; shorter ones are taken by the routes above.

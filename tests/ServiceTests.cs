@@ -71,10 +71,12 @@ namespace ModesUPPIsubSalesMVC4.Tests
             Assert.Null(response.Content);
         }
 
-        [Fact]
-        public void GetByDateAnswersTheGtpgObjectsOfLayerRsvWithoutEmptyHours()
+        [Theory]
+        [InlineData("VarCharactersRsvSoData/27032017")]
+        [InlineData("VarCharactersRsvSoData/Get/27032017")]
+        public void GetByDateAnswersTheGtpgObjectsOfLayerRsvWithoutEmptyHours(string url)
         {
-            Assert.Equal("G1 Pmax 0=100, G1 Pmax 2=102, G2 Pmin 0=7", CharData("VarCharactersRsvSoData/27032017"));
+            Assert.Equal("G1 Pmax 0=100, G1 Pmax 2=102, G2 Pmin 0=7", CharData(url));
         }
 
         [Theory]
@@ -143,6 +145,16 @@ namespace ModesUPPIsubSalesMVC4.Tests
             HttpResponseMessage response = client.GetAsync("VarCharactersRsvSoData/27032017").Result;
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
             Assert.Contains("ConfigException", response.Content.ReadAsStringAsync().Result);
+        }
+
+        [Theory]
+        [InlineData("VarCharactersRsvSoData/27032017")]
+        [InlineData("VarCharactersRsvSoData/27032017/G1")]
+        public void FailedModesRequestStillClosesTheConnection(string url)
+        {
+            File.WriteAllText("server.xml", "<Server><Layer Name='РСВ' /></Server>");
+            Assert.Equal(HttpStatusCode.InternalServerError, client.GetAsync(url).Result.StatusCode);
+            Assert.False(ModesApiExternal.ModesApiFactory.IsInitilized);
         }
 
         [Fact]
