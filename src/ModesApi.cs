@@ -194,7 +194,7 @@ namespace ModesUPPIsubSalesMVC4
                                 api_.RefreshGenObjects(gto, dtMsc, 1, layer.OffsetLocal,
                                     (ModesTaskType)layer.IdTask, syncZone);
 
-                                foreach (IVarParam varparam in obj != null ? obj.VarParams : null)
+                                foreach (IVarParam varparam in obj.VarParams)
                                 {
                                     // Hours are zero-based: a parameter with PointCount 24 yields
                                     // TargetHour "0" to "23". Points with a null value are left out,
@@ -208,7 +208,7 @@ namespace ModesUPPIsubSalesMVC4
                                                 TargetDate = dtTargetDate.ToShortDateString(),
                                                 TargetHour = (j - 1).ToString(),
                                                 ObjectCode = genObjectCode,
-                                                CharCode = varparam != null ? varparam.Name : null,
+                                                CharCode = varparam.Name,
                                                 CharValue = varparam.GetValue(j - 1).ToString()
                                             });
                                         }
@@ -308,7 +308,7 @@ namespace ModesUPPIsubSalesMVC4
                                 api_.RefreshGenObjects(gto, dtMsc, 1, layer.OffsetLocal,
                                     (ModesTaskType)layer.IdTask, syncZone);
 
-                                foreach (IVarParam varparam in obj != null ? obj.VarParams : null)
+                                foreach (IVarParam varparam in obj.VarParams)
                                 {
                                     for (int j = 1; j < varparam.PointCount + 1; j++)
                                     {
@@ -319,7 +319,7 @@ namespace ModesUPPIsubSalesMVC4
                                                 TargetDate = dtTargetDate.ToShortDateString(),
                                                 TargetHour = (j - 1).ToString(),
                                                 ObjectCode = obj.Name,
-                                                CharCode = varparam != null ? varparam.Name : null,
+                                                CharCode = varparam.Name,
                                                 CharValue = varparam.GetValue(j - 1).ToString()
                                             });
                                         }
